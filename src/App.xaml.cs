@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace PrzeciągnijIUpuść
+{
+    public partial class App : Application
+    {
+    }
+}
