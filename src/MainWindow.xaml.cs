@@ -59,7 +59,7 @@ namespace PrzeciągnijIUpuść
             if (e.LeftButton == MouseButtonState.Released || !pozycjaPoczątkowa.HasValue)
                 return;
             Vector diff = pozycja - (Point)pozycjaPoczątkowa;
-            if((diff.X > minimumDragDistance || diff.Y > minimumDragDistance))
+            if((Math.Abs(diff.X) > minimumDragDistance || Math.Abs(diff.Y) > minimumDragDistance))
             {
                 // Clearing this means one button press starts at most one drag.
                 pozycjaPoczątkowa = null;
