@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -113,6 +114,16 @@ namespace PrzeciągnijIUpuść
                     lbDocelowy.Items.Add(lbi);
                 else
                     lbDocelowy.Items.Insert(index++, lbi);
+            }
+            // Without Ctrl the entries move, so the list they were dragged from loses them. Text
+            // from another program has no source list and is only added.
+            if (lbŹródłowy != null && !e.KeyStates.HasFlag(DragDropKeyStates.ControlKey))
+            {
+                // A copy is taken, as removing an entry changes SelectedItems.
+                foreach(ListBoxItem lbi in lbŹródłowy.SelectedItems.Cast<ListBoxItem>().ToList())
+                {
+                    lbŹródłowy.Items.Remove(lbi);
+                }
             }
         }
     }
