@@ -13,10 +13,11 @@ namespace PrzeciągnijIUpuść
         {
             var hitTestResults = VisualTreeHelper.HitTest(listBox, position);
 
-            var item = hitTestResults.VisualHit as DependencyObject;
+            var item = hitTestResults?.VisualHit as DependencyObject;
 
             // The hit is usually an inner visual such as the text, so this climbs to the owning
-            // ListBoxItem, giving null if there is none.
+            // ListBoxItem, giving null if there is none or nothing was hit (the list holds the
+            // mouse while the button is down, so the point may lie outside it).
             while (item != null && !(item is ListBoxItem))
             {
                 item = VisualTreeHelper.GetParent(item);
