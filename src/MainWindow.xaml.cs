@@ -104,8 +104,8 @@ namespace PrzeciągnijIUpuść
                 return;
             // Text is split on newlines. The trailing "\n" after the last entry yields an empty
             // piece, and RemoveEmptyEntries drops it, along with any entry whose content was
-            // empty.
-            string[] tekst = dane.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            // empty. '\r' splits too, as other programs end their lines with "\r\n".
+            string[] tekst = dane.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
             foreach(string s in tekst)
             {
                 ListBoxItem lbi = new ListBoxItem() { Content = s };
