@@ -11,9 +11,9 @@ namespace PrzeciągnijIUpuść
     {
         public static ListBoxItem GetItemAt(this ListBox listBox, Point position)
         {
-            var hitTestResults = VisualTreeHelper.HitTest(listBox, position);
+            var hitTestResult = VisualTreeHelper.HitTest(listBox, position);
 
-            var item = hitTestResults?.VisualHit as DependencyObject;
+            var item = hitTestResult?.VisualHit as DependencyObject;
 
             // The hit is usually an inner visual such as the text, so this climbs to the owning
             // ListBoxItem, giving null if there is none or nothing was hit (the list holds the
